@@ -7,9 +7,9 @@ using System.Reflection;
 
 namespace sollazo.Helpers
 {
-    public class EnumHelper
+    public static class EnumHelper
     {
-        public static string GetEnumDescription(Enum enumValue)
+        public static string GetEnumDescription(this Enum enumValue)
         {
             string value = enumValue.ToString();
             FieldInfo field = enumValue.GetType().GetField(value);
@@ -22,12 +22,17 @@ namespace sollazo.Helpers
             return descriptionAttribute.Description;
         }
 
-        public static string GetEnumDescriptionByValue(int value, Type enumType)
+        public static string GetEnumDescriptionByValue(this int value, Type enumType)
         {
             if (!enumType.IsEnum)
                 throw new CustomException("不是枚举类型");
             var t = (System.Enum)Enum.Parse(enumType, value.ToString());
             return GetEnumDescription(t);
+        }
+
+        public static string GetEnumDescriptionByValue(this byte value, Type enumType)
+        {
+            return GetEnumDescriptionByValue((int)value, enumType);
         }
 
         public static List<EnumModel> GetEnums(Type enumType)

@@ -17,7 +17,7 @@ namespace sollazo.Comms
 
         /// <summary>
         /// Packet: Header, code, one byte per character of the value, unit byte, Endian. Example:
-        /// 12.5 Ω gives AB EA 01 02 2E 05 A1 AF.
+        /// 12.5 Ω gives AB EA 01 02 2E 05 00 00 A1 AF.
         /// </summary>
         public static List<byte> SetResistanceMax(decimal value, int rtype)
         {
