@@ -96,15 +96,15 @@ namespace Main
         private void MainWindow_OnKeyUp(object sender, KeyEventArgs e)
         {
             // Alt+X, Alt+Y and Alt+Z open the same setting dialogs as the three toolbar buttons.
-            if (e.KeyboardDevice.Modifiers == ModifierKeys.Alt && e.Key == Key.X)
+            if (e.KeyboardDevice.Modifiers == ModifierKeys.Alt && e.SystemKey == Key.X)
             {
                 SetDerectRead();
             }
-            else if (e.KeyboardDevice.Modifiers == ModifierKeys.Alt && e.Key == Key.Y)
+            else if (e.KeyboardDevice.Modifiers == ModifierKeys.Alt && e.SystemKey == Key.Y)
             {
                 SetPercentage();
             }
-            else if (e.KeyboardDevice.Modifiers == ModifierKeys.Alt && e.Key == Key.Z)
+            else if (e.KeyboardDevice.Modifiers == ModifierKeys.Alt && e.SystemKey == Key.Z)
             {
                 SetNorminal();
             }

@@ -32,8 +32,7 @@ namespace Main.jkWindows
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "错误", MessageBoxButton.OK, MessageBoxImage.Error);
-                // This log tag names DirectRead although the handler belongs to Norminal.
-                Log4NetHelper.Error("DirectRead.DirectRead_OnLoaded", ex);
+                Log4NetHelper.Error("Norminal.Norminal_OnLoaded", ex);
             }
         }
 
