@@ -33,6 +33,7 @@ namespace Main {
         }
 
         private void App_Startup(object sender, StartupEventArgs e) {
+            log4net.Config.XmlConfigurator.Configure();
         }
     }
 }
