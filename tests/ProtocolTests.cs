@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using sollazo.Comms;
 using sollazo.Helpers;
 using sollazo.Models;
@@ -22,6 +23,21 @@ namespace sollazo.Tests
                 Bytes(Command.SetResistanceMin(0.5m, Constant.KOhm)));
             Assert.Equal(new byte[] { 0xAB, 0xEC, 0x03, 0x03, 0x2E, 0x03, 0x00, 0x00, 0xA3, 0xAF },
                 Bytes(Command.SetNorminal(33.3m, Constant.MOhm)));
+
+            // Regional settings with a comma as the decimal separator still send the point.
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            try
+            {
+                CultureInfo.CurrentCulture = comma;
+                Assert.Equal(new byte[] { 0xAB, 0xEA, 0x01, 0x02, 0x2E, 0x05, 0x00, 0x00, 0xA1, 0xAF },
+                    Bytes(Command.SetResistanceMax(12.5m, Constant.Ohm)));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Theory]

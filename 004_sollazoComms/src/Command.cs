@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 using sollazo.Models;
@@ -210,13 +211,14 @@ namespace sollazo.Comms
 
         /// <summary>
         /// Turns each digit of the packed decimal string into its numeric value (0 to 9) and each
-        /// '.' into DataDot. Other characters such as '-' are silently dropped.
+        /// '.' into DataDot; the value is written with the invariant culture, so the point is always
+        /// '.'. Other characters such as '-' are silently dropped.
         /// </summary>
         private static List<byte> GetDataBytes(decimal value)
         {
             var bytes = new List<byte>();
 
-            var sValue = value.ToString();
+            var sValue = value.ToString(CultureInfo.InvariantCulture);
 
             sValue = UtilHelper.PackDecimalString(sValue);
 
