@@ -102,7 +102,9 @@ namespace sollazo.Comms
                 byte[] buf = new byte[n]; 
 
                 
-                _port.Read(buf, 0, n);//读取缓冲数据
+                // Read may return fewer bytes than BytesToRead reported, so the array is cut to
+                // what was read.
+                Array.Resize(ref buf, _port.Read(buf, 0, n));//读取缓冲数据
 
 
 
@@ -121,9 +123,9 @@ namespace sollazo.Comms
                 Console.WriteLine(data);
 
 
-                // The loop inside Analyse never exits, so this only starts a new one if the task
-                // has faulted, been cancelled or not yet been scheduled.
-                if (_analyseTask == null || _analyseTask.Status != TaskStatus.Running)
+                // The constructor starts the loop inside Analyse, which never exits, so this only
+                // starts a new one if that task has ended (faulted or been cancelled).
+                if (_analyseTask != null && _analyseTask.IsCompleted)
                 {
                     Analyse();
                 }
@@ -141,8 +143,8 @@ namespace sollazo.Comms
 
         /// <summary>
         /// Starts an endless background loop that pulls one frame at a time and updates
-        /// DeviceStatus or DeviceData. Any exception from a bad frame is swallowed so the loop
-        /// keeps running.
+        /// DeviceStatus or DeviceData. Any exception from a bad frame is logged and the loop keeps
+        /// running.
         /// </summary>
         private void Analyse()
         {
@@ -245,8 +247,9 @@ namespace sollazo.Comms
                                 break;
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        Log4NetHelper.Error("Com.Analyse", ex);
                     }
                 }
 

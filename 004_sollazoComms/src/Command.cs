@@ -307,7 +307,7 @@ namespace sollazo.Comms
 
         /// <summary>
         /// Expects at least 9 bytes: seven switch bytes after Header and code. A shorter frame
-        /// throws IndexOutOfRangeException, which the parse loop swallows.
+        /// throws IndexOutOfRangeException, which the parse loop logs.
         /// </summary>
         public static DeviceStatusModel AnalyseStatus(byte[] bs)
         {
