@@ -48,9 +48,9 @@ namespace Main.Helpers
         public static event Action<object, DeviceStatusModel> InitDataReceived;
 
         /// <summary>
-        /// Reads _com directly, so this throws before the first Send has created the port.
+        /// Reads _com directly, so this is null before the first Send has created the port.
         /// </summary>
-        public static DataModel Data => _com.DeviceData;
+        public static DataModel Data => _com?.DeviceData;
 
         public static void Send(List<byte> bs)
         {
