@@ -33,6 +33,8 @@ namespace sollazo.Tests
                 .Elements("add").ToDictionary(x => (string)x.Attribute("key"), x => (string)x.Attribute("value"));
             Assert.Equal("admin", settings["UserName"]);
             Assert.Equal(UtilHelper.MD5Encrypt64("admin"), settings["Password"]);
+            // The digest of "admin" holds bytes below 0x10, which keep their leading zero.
+            Assert.Equal("21232F297A57A5A743894A0E4A801FC3", UtilHelper.MD5Encrypt32("admin"));
         }
 
         [Fact]

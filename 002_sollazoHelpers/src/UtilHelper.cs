@@ -36,8 +36,8 @@ namespace sollazo.Helpers
             byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
             for (int i = 0; i < s.Length; i++)
             {
-                // 将得到的字符串使用十六进制类型格式，使用大写（X）则格式后的字符是大写字符 
-                pwd = pwd + s[i].ToString("X");
+                // 将得到的字符串使用十六进制类型格式，使用大写（X）则格式后的字符是大写字符，X2 保留前导零
+                pwd = pwd + s[i].ToString("X2");
             }
             return pwd;
         }
