@@ -16,21 +16,23 @@ namespace sollazo.Helpers
         //二进制序列化到文件  
         public static void BinarySerialize(string filename, object obj)
         {
-            FileStream fs = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-            BinaryFormatter formatter = new BinaryFormatter();
-            formatter.Serialize(fs, obj);
-            fs.Close();
+            using (FileStream fs = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+            {
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Serialize(fs, obj);
+            }
         }
 
         //从二进制文件反序列化得到对象  
         public static T BinaryDeserialize<T>(string filename)
         {
-            FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            BinaryFormatter formatter = new BinaryFormatter();
-            formatter.Binder = new RestrictedBinder(typeof(T).Assembly);
-            T t = (T)formatter.Deserialize(fs);
-            fs.Close();
-            return t;
+            using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new RestrictedBinder(typeof(T).Assembly);
+                T t = (T)formatter.Deserialize(fs);
+                return t;
+            }
         }
 
         //仅允许目标程序集内的类型及基础类型参与反序列化
@@ -77,20 +79,22 @@ namespace sollazo.Helpers
         //XML 序列化到文件
         public static void XmlSerialize(string filename, object obj)
         {
-            FileStream fs = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-            XmlSerializer serializer = new XmlSerializer(obj.GetType());
-            serializer.Serialize(fs, obj);
-            fs.Close();
+            using (FileStream fs = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+            {
+                XmlSerializer serializer = new XmlSerializer(obj.GetType());
+                serializer.Serialize(fs, obj);
+            }
         }
 
         //XML 文件反序列化得到对象
         public static T XmlDeserialize<T>(string filename)
         {
-            FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            XmlSerializer serializer = new XmlSerializer(typeof(T));
-            T t = (T)serializer.Deserialize(fs);
-            fs.Close();
-            return t;
+            using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(T));
+                T t = (T)serializer.Deserialize(fs);
+                return t;
+            }
         }
         //XML 序列化到字符串
         public static string XmlSerialize(object obj)
@@ -98,17 +102,23 @@ namespace sollazo.Helpers
             var file = BitConverter.ToInt64(Guid.NewGuid().ToByteArray(), 0).ToString();
             var physicsFile = UtilHelper.GetCurrentDirectory() + file + ".txt";
 
-            FileStream fs = new FileStream(physicsFile, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-            Type type = obj.GetType();
-            XmlSerializer serializer = new XmlSerializer(type);
-            serializer.Serialize(fs, obj);
-            fs.Close();
+            try
+            {
+                using (FileStream fs = new FileStream(physicsFile, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                {
+                    Type type = obj.GetType();
+                    XmlSerializer serializer = new XmlSerializer(type);
+                    serializer.Serialize(fs, obj);
+                }
 
-            var xml = File.ReadAllText(physicsFile);
+                var xml = File.ReadAllText(physicsFile);
 
-            File.Delete(physicsFile);
-
-            return xml;
+                return xml;
+            }
+            finally
+            {
+                File.Delete(physicsFile);
+            }
         }
 
         public static void JsonSerialize(string filename,object obj)
