@@ -129,7 +129,8 @@ namespace sollazo.Helpers
 
         public static T JsonDeserialize<T>(string filename)
         {
-            string jsonText = File.ReadAllText(filename);
+            //与 JsonSerialize 写入时的编码一致
+            string jsonText = File.ReadAllText(filename, Encoding.Default);
             return JsonConvert.DeserializeObject<T>(jsonText);
         }
     }
