@@ -426,6 +426,7 @@ namespace Main
             }
             catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, "错误", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
@@ -814,38 +815,34 @@ namespace Main
         /// <param name="filename"></param>
         private void Save(string filename)
         {
-            var fs = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.None);
-
+            using (var fs = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.None))
             // Encoding.Default is the system ANSI code page, so the Chinese headers open in
             // spreadsheet tools that expect that code page.
-            var sw = new StreamWriter(fs, Encoding.Default);
-
-            var str = "编号,工号,日期,符号,单位,测量状态,测试数据,分选结果";
-            sw.WriteLine(str);
-
-            // Rows are written in display order, newest first.
-            foreach (var entity in DataList)
+            using (var sw = new StreamWriter(fs, Encoding.Default))
             {
-                // Every field is written with a leading comma, and Substring(1) removes the first
-                // one. Fields are not quoted, so a comma in a job number moves the columns after
-                // it.
-                str = "" + "," + entity.Number;
-                str = str + "," + entity.JobNumber;
-                str = str + "," + entity.Date.ToString("yyyy-MM-dd HH:mm:ss");
-                str = str + "," + entity.Symbol;
-                // The unit, state and result texts are taken again from the enum values and not
-                // from the stored Str fields.
-                str = str + "," + entity.UnitType.GetEnumDescriptionByValue(typeof(RUnitTypes));
-                str = str + "," + entity.State.GetEnumDescriptionByValue(typeof(MeasureState));
-                str = str + "," + entity.Data;
-                str = str + "," + entity.Result.GetEnumDescriptionByValue(typeof(ResultTypes));
-                str = str.Substring(1);
+                var str = "编号,工号,日期,符号,单位,测量状态,测试数据,分选结果";
                 sw.WriteLine(str);
+
+                // Rows are written in display order, newest first.
+                foreach (var entity in DataList)
+                {
+                    // Every field is written with a leading comma, and Substring(1) removes the first
+                    // one. Fields are not quoted, so a comma in a job number moves the columns after
+                    // it.
+                    str = "" + "," + entity.Number;
+                    str = str + "," + entity.JobNumber;
+                    str = str + "," + entity.Date.ToString("yyyy-MM-dd HH:mm:ss");
+                    str = str + "," + entity.Symbol;
+                    // The unit, state and result texts are taken again from the enum values and not
+                    // from the stored Str fields.
+                    str = str + "," + entity.UnitType.GetEnumDescriptionByValue(typeof(RUnitTypes));
+                    str = str + "," + entity.State.GetEnumDescriptionByValue(typeof(MeasureState));
+                    str = str + "," + entity.Data;
+                    str = str + "," + entity.Result.GetEnumDescriptionByValue(typeof(ResultTypes));
+                    str = str.Substring(1);
+                    sw.WriteLine(str);
+                }
             }
-            sw.Close();
-            sw.Dispose();
-            fs.Close();
-            fs.Dispose();
         }
 
         /// <summary>
