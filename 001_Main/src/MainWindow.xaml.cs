@@ -630,13 +630,14 @@ namespace Main
                 // are accepted without another press.
                 if (!_isClickSingle) return;
                 if (_config.Trigger != (byte)TriggerState.Single) return;
-                // Number = highest existing Number + 1, so deleting rows never reuses a larger
-                // number; e.g. with 1, 2 and 5 left the next is 6. An empty list starts at 1.
-                var number = 1;
-                if (DataList.Any()) number = DataList.Max(x => x.Number) + 1;
-                e.Data.Number = number;
                 this.Dispatcher.Invoke(() =>
                 {
+                    // Number = highest existing Number + 1, so deleting rows never reuses a larger
+                    // number; e.g. with 1, 2 and 5 left the next is 6. An empty list starts at 1.
+                    // It is worked out on the UI thread, which also deletes and clears rows.
+                    var number = 1;
+                    if (DataList.Any()) number = DataList.Max(x => x.Number) + 1;
+                    e.Data.Number = number;
                     e.Data.JobNumber = JobNumberBox.Text;
                     e.Data.Symbol = "R";
                     if (_config.Display == (byte) DisplayState.Percent) e.Data.Symbol = "%";
@@ -670,6 +671,7 @@ namespace Main
             }
             catch (Exception ex)
             {
+                Log4NetHelper.Error("MainWindow.ComHelper_DataReceived", ex);
             }
         }
 
