@@ -113,7 +113,7 @@ namespace sollazo.Helpers
         {
             try
             {
-                string value = ConfigurationManager.AppSettings["StopBits"];
+                string value = ConfigurationManager.AppSettings["StopBits"].ToLower();
                 switch (value)
                 {
                     case "none": return StopBits.None;
