@@ -24,7 +24,7 @@ namespace sollazo.Models.Enums
         /// 兆欧
         /// </summary>
         [System.ComponentModel.Description("MΩ")]
-        M0hm = 0xA3,
+        MOhm = 0xA3,
         /// <summary>
         /// Percentage is listed as a unit alongside the resistance units.
         /// </summary>
