@@ -369,9 +369,9 @@ namespace Main
                 if (_config.Trigger == (byte)TriggerState.Auto)
                 {
                     sendBytes.Clear();
-                    sendBytes.Add(0xAB);
-                    sendBytes.Add(0x9D);
-                    sendBytes.Add(0xAF);
+                    sendBytes.Add(Constant.Header);
+                    sendBytes.Add(Constant.Single);
+                    sendBytes.Add(Constant.Endian);
                     ComHelper.Send(sendBytes);
                 }
                 _isClickSingle = false;
