@@ -98,7 +98,7 @@ namespace Main
             // Alt+X, Alt+Y and Alt+Z open the same setting dialogs as the three toolbar buttons.
             if (e.KeyboardDevice.Modifiers == ModifierKeys.Alt && e.SystemKey == Key.X)
             {
-                SetDerectRead();
+                SetDirectRead();
             }
             else if (e.KeyboardDevice.Modifiers == ModifierKeys.Alt && e.SystemKey == Key.Y)
             {
@@ -181,7 +181,7 @@ namespace Main
         /// <param name="e"></param>
         private void DirectReadSettings_OnClick(object sender, RoutedEventArgs e)
         {
-            SetDerectRead();
+            SetDirectRead();
         }
 
         /// <summary>
@@ -769,7 +769,7 @@ namespace Main
         /// <summary>
         /// 电阻量程
         /// </summary>
-        private void SetDerectRead()
+        private void SetDirectRead()
         {
             try
             {

@@ -56,7 +56,7 @@ namespace Main.Helpers
         /// <summary>
         /// Turns off copy, cut and paste, so pasted text cannot skip the typing checks.
         /// </summary>
-        public static void TextBoxFobiddenCusPasteCopy_OnCanExecute(object sender, CanExecuteRoutedEventArgs e)
+        public static void TextBoxForbiddenCutPasteCopy_OnCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = false;
             e.Handled = true;

@@ -85,7 +85,7 @@ namespace Main.jkWindows
         }
         private void TextBox_OnCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            Helpers.EventHelper.TextBoxFobiddenCusPasteCopy_OnCanExecute(sender, e);
+            Helpers.EventHelper.TextBoxForbiddenCutPasteCopy_OnCanExecute(sender, e);
         }
 
         private void TextBox_OnPreviewTextInput(object sender, TextCompositionEventArgs e)
