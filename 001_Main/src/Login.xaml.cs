@@ -39,9 +39,9 @@ namespace Main {
         }
 
         private void CheckLogin() {
-            var accessCode = UserNameBox.Text;
+            var userName = UserNameBox.Text;
             var password = PwdBox.Password;
-            if (string.IsNullOrEmpty(accessCode)) {
+            if (string.IsNullOrEmpty(userName)) {
                 throw new CustomException("没有填写用户名");
             }
             if (string.IsNullOrEmpty(password)) {

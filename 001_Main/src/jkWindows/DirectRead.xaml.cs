@@ -147,8 +147,8 @@ namespace Main.jkWindows
             MinBox.Text = config.DirectReadMin_Value;
             if (config.DirectReadMin_Unit != 0xFF)
             {
-                string max = EnumHelper.GetEnumDescriptionByValue(config.DirectReadMin_Unit, typeof(RUnitTypes));
-                MinComboBox.Text = max;
+                string min = EnumHelper.GetEnumDescriptionByValue(config.DirectReadMin_Unit, typeof(RUnitTypes));
+                MinComboBox.Text = min;
             }
         }
 

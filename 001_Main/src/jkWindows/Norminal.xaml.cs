@@ -51,12 +51,12 @@ namespace Main.jkWindows
                     return;
                 // Parsed with the current culture; a failure reaches the general catch and shows
                 // "设置失败".
-                decimal max = decimal.Parse(NorminalBox.Text);
+                decimal norminal = decimal.Parse(NorminalBox.Text);
                 byte unit = (byte)model.Value;
                 // The typed text is stored as is, so it comes back unchanged on the next load.
                 ConfigHelper<AppConfig>.Instance.Com.Norminal_Value = NorminalBox.Text;
                 ConfigHelper<AppConfig>.Instance.Com.Norminal_Unit = unit;
-                var cmd = Command.SetNorminal(max, unit);
+                var cmd = Command.SetNorminal(norminal, unit);
                 Helpers.ComHelper.Send(cmd);
             }
             catch (CustomException exception)
@@ -94,8 +94,8 @@ namespace Main.jkWindows
             // placeholder.
             if (config.Norminal_Unit != 0xFF)
             {
-                string max = EnumHelper.GetEnumDescriptionByValue(config.Norminal_Unit, typeof(RUnitTypes));
-                NorminalComboBox.Text = max;
+                string unit = EnumHelper.GetEnumDescriptionByValue(config.Norminal_Unit, typeof(RUnitTypes));
+                NorminalComboBox.Text = unit;
             }
         }
 
