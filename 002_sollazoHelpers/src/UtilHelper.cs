@@ -29,11 +29,10 @@ namespace sollazo.Helpers
 
         public static string MD5Encrypt32(string password)
         {
-            string cl = password;
             string pwd = "";
             MD5 md5 = MD5.Create();//实例化一个md5对像
             // 加密后是一个字节类型的数组，这里要注意编码UTF8/Unicode等的选择　
-            byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
+            byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(password));
             for (int i = 0; i < s.Length; i++)
             {
                 // 将得到的字符串使用十六进制类型格式，使用大写（X）则格式后的字符是大写字符，X2 保留前导零
@@ -44,9 +43,8 @@ namespace sollazo.Helpers
 
         public static string MD5Encrypt64(string password)
         {
-            string cl = password;
             MD5 md5 = MD5.Create();//实例化一个md5对像
-            byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
+            byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(password));
             return Convert.ToBase64String(s);
         }
 

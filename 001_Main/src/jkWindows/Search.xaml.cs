@@ -46,8 +46,7 @@ namespace Main.jkWindows
         {
             try
             {
-                DateTime? date= default(DateTime?);
-                date = DatePicker.SelectedDate;
+                DateTime? date = DatePicker.SelectedDate;
                 int result = 0;
                 // Index 0 is the "请选择" placeholder, and result 0 means no filter on result.
                 if(ComboBox.SelectedIndex>0)
