@@ -29,7 +29,7 @@ namespace sollazo.Tests
         [Fact]
         public void ShippedAppConfigHoldsTheLogin()
         {
-            var settings = XDocument.Load(Repo.File("001_Main", "App.config")).Descendants("appSettings").Single()
+            var settings = XDocument.Load(Repo.File("Main", "App.config")).Descendants("appSettings").Single()
                 .Elements("add").ToDictionary(x => (string)x.Attribute("key"), x => (string)x.Attribute("value"));
             Assert.Equal("admin", settings["UserName"]);
             Assert.Equal(UtilHelper.MD5Encrypt64("admin"), settings["Password"]);
@@ -95,7 +95,7 @@ namespace sollazo.Tests
         public void ErrorLogReachesTheFileFromAppConfig()
         {
             var doc = new XmlDocument();
-            doc.Load(Repo.File("001_Main", "App.config"));
+            doc.Load(Repo.File("Main", "App.config"));
             var repository = LogManager.GetRepository(typeof(Log4NetHelper).Assembly);
             XmlConfigurator.Configure(repository, (XmlElement)doc.SelectSingleNode("/configuration/log4net"));
             var file = repository.GetAppenders().OfType<FileAppender>().Single().File;
